@@ -277,6 +277,9 @@ namespace PrinterUtility
             }
             else
             {
+                // Each choice starts as online, so a printer declined earlier no longer keeps the
+                // window open.
+                this._PrinterOffine = false;
                 if (cmbPrinters.Items.Count == 0)
                 {
                     return;

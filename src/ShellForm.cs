@@ -246,7 +246,7 @@ namespace PrinterUtility
                 if (Interfaces.Length > 1)
                 {
                     //ask the user to select the proper network
-                    worker.ReportProgress(0, Resources.MultipleNetworkFound);
+                    worker.ReportProgress(0, string.Format(Resources.MultipleNetworkFound, Interfaces.Length));
                     NetworkSelectionForm frmInterface = new NetworkSelectionForm(Interfaces);
                     // ShowDialogForm waits until the dialog is closed, so the chosen interface is
                     // set before the printer form below is created.
@@ -257,7 +257,7 @@ namespace PrinterUtility
                     //use the first detected Network Interface Card
                     //No selection needed
                     NetworkSelectionForm.SelectedInterface = Interfaces[0];
-                    worker.ReportProgress(0, Resources.SingleNetworkFound);
+                    worker.ReportProgress(0, string.Format(Resources.SingleNetworkFound, Interfaces[0].Name));
                 }
 
                 worker.ReportProgress(0, Resources.SelectPrinter);

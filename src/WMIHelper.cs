@@ -66,9 +66,10 @@ namespace PrinterUtility
             // below throw.
             ManagementObject moPrinerInformation = GetPrinterInformation(paramPrinterName);
             // Offline means WorkOffline is true or PrinterStatus equals 7; every other state
-            // counts as online.
+            // counts as online. PrinterStatus is a boxed ushort, so it is converted before the
+            // comparison.
             if (moPrinerInformation["WorkOffline"].ToString().ToLower().Equals("true") || //wrkOffline
-               moPrinerInformation["PrinterStatus"].Equals(7))
+               System.Convert.ToInt32(moPrinerInformation["PrinterStatus"]) == 7)
             {
                 return false;
             }
