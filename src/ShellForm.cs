@@ -340,6 +340,9 @@ namespace PrinterUtility
         {
             if (disposing && components != null)
             {
+                // Mono's NotifyIcon does not join the container it is given, and one left to the
+                // finalizer blocks the process's exit.
+                SystemTrayIcon.Dispose();
                 components.Dispose();
             }
             base.Dispose(disposing);
