@@ -160,9 +160,9 @@ namespace PrinterUtility
                     // Rows lacking a subnet mask, printer name or network ID are skipped.
                     if (!PrinterInfo.IsSubnetMaskNull() && !PrinterInfo.IsPrinterNameNull() && !PrinterInfo.IsNetworkIDNull())
                     {
-                        // Either an equal network address or an equal subnet mask is enough for a
-                        // row to match the adapter.
-                        if (PrinterInfo.NetworkID == SelectedNetwork.NetworkAddress || PrinterInfo.SubnetMask == SelectedNetwork.SubnetMask)
+                        // A row matches the adapter when both its network address and its subnet
+                        // mask are equal.
+                        if (PrinterInfo.NetworkID == SelectedNetwork.NetworkAddress && PrinterInfo.SubnetMask == SelectedNetwork.SubnetMask)
                         {
                             //Adding printer to the list if the printer is installed on the computer.
                             if (InstalledPrinters.Contains(PrinterInfo.PrinterName))
@@ -303,9 +303,12 @@ namespace PrinterUtility
                        }
                        else
                        {
-                           // Accepting makes the offline printer the default anyway, and the
-                           // window then closes.
-                           PrinterHelper.SetDefaultPrinter(cmbPrinters.Text);
+                           // Accepting makes the offline printer the default anyway; a failure is
+                           // shown as below, and the window then closes.
+                           if (!PrinterHelper.SetDefaultPrinter(cmbPrinters.Text))
+                           {
+                               MessageBox.Show("Unable to set the default printer.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                           }
 
                            this._PrinterOffine = false;
                            return;

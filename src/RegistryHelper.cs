@@ -45,14 +45,16 @@ namespace PrinterUtility
         {
             try
             {
-                // The key is opened writable, which DeleteValue needs.
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
-                if (key != null)
+                // The key is opened writable, which DeleteValue needs, and closed at the end.
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true))
                 {
-                    // With throwOnMissingValue true, a missing value throws, and the empty catch
-                    // below swallows it along with any access error. Disabling autorun when it is
-                    // already off therefore does nothing and reports nothing.
-                    key.DeleteValue("PrinterUtility", true);
+                    if (key != null)
+                    {
+                        // With throwOnMissingValue true, a missing value throws, and the empty catch
+                        // below swallows it along with any access error. Disabling autorun when it is
+                        // already off therefore does nothing and reports nothing.
+                        key.DeleteValue("PrinterUtility", true);
+                    }
                 }
             }
             catch { }

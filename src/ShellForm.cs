@@ -151,6 +151,12 @@ namespace PrinterUtility
             worker.DoWork += new DoWorkEventHandler(worker_DoWork);
             worker.ProgressChanged += new ProgressChangedEventHandler(worker_ProgressChanged);
             worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(worker_RunWorkerCompleted);
+            // The worker shows its dialogs through Invoke, which needs this form's handle even
+            // while the form is still hidden.
+            if (!this.IsHandleCreated)
+            {
+                this.CreateHandle();
+            }
             //start the background worker
             worker.RunWorkerAsync();
             
@@ -164,6 +170,11 @@ namespace PrinterUtility
         /// </summary>
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // An exception that ended DoWork is logged and shown, like one on the UI thread.
+            if (e.Error != null)
+            {
+                ExceptionHelper.HandleException(e.Error);
+            }
             //closes the window when the main background worker process completes
             HideForm();
         }
@@ -223,6 +234,9 @@ namespace PrinterUtility
         /// </summary>
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
+            // The texts read and the forms created on this pool thread follow the configured
+            // language as well.
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(Settings.Default.Language);
             worker.ReportProgress(0, Resources.DetectingNetworkAvailability);
             
             // Without a network, DoWork ends here and RunWorkerCompleted hides the form without
@@ -242,7 +256,7 @@ namespace PrinterUtility
                 // NetworkSelectionForm.SelectedInterface is static and is read by
                 // PrinterSelectionForm.LoadPrinters, so it must be set before the printer form is
                 // created. Interfaces[0] needs at least one interface. On an empty array the
-                // exception ends DoWork and is handed to RunWorkerCompleted.
+                // exception ends DoWork and RunWorkerCompleted shows it.
                 if (Interfaces.Length > 1)
                 {
                     //ask the user to select the proper network
@@ -287,6 +301,7 @@ namespace PrinterUtility
             else
             {
                 form.ShowDialog(this);
+                form.Dispose();
             }
         }
         /// <summary>
@@ -315,6 +330,11 @@ namespace PrinterUtility
                 Show();
             }
             
+            // While a detection still runs, no second one is started beside it.
+            if (worker != null && worker.IsBusy)
+            {
+                return;
+            }
             //launching the process again
             SetDefaultPrinter();
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
@@ -16,24 +18,63 @@ public class DetectionTests
         NetworkAdapterConfiguration mine;
         NetworkInterface wired = Machine.Wired(out mine);
         Machine.WritePrinterList(
-            new object[] { "Office", OtherNetwork, OtherMask },
+            new object[] { "Office", OtherNetwork, mine.SubnetMask },
             new object[] { "Lab", mine.NetworkAddress, mine.SubnetMask },
             new object[] { "Hall", mine.NetworkAddress, mine.SubnetMask });
         Machine.Run("lpoptions", "-d Office");
         UserSession.SilentMode = true;
 
-        NetworkInterface[] interfaces = NetworkHelper.GetNetworkInterfaces();
-        NetworkSelectionForm frmInterface = new NetworkSelectionForm(interfaces);
-        frmInterface.Shown += delegate
+        // The hidden shell starts the detection; its network dialog must come up on this thread.
+        bool? onUiThread = null;
+        using (Timer answer = new Timer { Interval = 200 })
+        using (ShellForm shell = new ShellForm())
         {
-            ((ComboBox)frmInterface.Controls["cmbNetworks"]).SelectedIndex = Array.FindIndex(interfaces, ni => ni.Name == wired.Name);
-            ((Button)frmInterface.Controls["btnSelect"]).PerformClick();
-        };
-        frmInterface.ShowDialog();
-        new PrinterSelectionForm().ShowDialog();
+            answer.Tick += delegate
+            {
+                foreach (NetworkSelectionForm frmInterface in Application.OpenForms.OfType<NetworkSelectionForm>().ToList())
+                {
+                    onUiThread = !frmInterface.InvokeRequired;
+                    if (onUiThread == true)
+                    {
+                        ((ComboBox)frmInterface.Controls["cmbNetworks"]).SelectedIndex = Array.FindIndex(NetworkHelper.GetNetworkInterfaces(), ni => ni.Name == wired.Name);
+                        ((Button)frmInterface.Controls["btnSelect"]).PerformClick();
+                    }
+                }
+            };
+            answer.Start();
+            for (int wait = 0; wait < 100 && onUiThread != false && Machine.DefaultPrinter() != "Lab"; wait++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+        }
 
+        Assert.True(onUiThread);
         Assert.Equal(wired.Name, NetworkSelectionForm.SelectedInterface.Name);
         Assert.Equal("Lab", Machine.DefaultPrinter());
+    }
+
+    [Fact]
+    public void DetectionWithoutAWiredInterfaceLogsItsError()
+    {
+        // The program runs in a network namespace of its own, which holds only the loopback.
+        string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterUtility.exe");
+        string events = Path.Combine(Path.GetTempPath(), "PrinterUtilityEvents", "Application");
+        if (Directory.Exists(events))
+            Directory.Delete(events, true);
+        new PrinterDataSet().WriteXml(Path.Combine(Path.GetDirectoryName(program), "PrinterList.xml"));
+        ProcessStartInfo start = new ProcessStartInfo("unshare", "-n sh -c \"ip link set lo up && exec mono \\\"$0\\\"\" \"" + program + "\"") { UseShellExecute = false };
+        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        start.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + Path.GetDirectoryName(events);
+        using (Process process = Process.Start(start))
+        {
+            for (int wait = 0; wait < 150 && !(Directory.Exists(events) && Directory.GetFiles(events).Any()); wait++)
+                System.Threading.Thread.Sleep(100);
+            System.Threading.Thread.Sleep(500);
+            process.Kill();
+        }
+
+        Assert.Contains("Index was outside the bounds of the array.", File.ReadAllText(Directory.GetFiles(events).Single()));
     }
 
     [Fact]
@@ -56,16 +97,17 @@ public class DetectionTests
     }
 
     [Fact]
-    public void OffersRowsMatchingByAddressOrMaskThatAreCompleteAndInstalled()
+    public void OffersCompleteInstalledRowsWithTheSameNetworkAddressAndMask()
     {
         NetworkAdapterConfiguration mine;
         NetworkSelectionForm.SelectedInterface = Machine.Wired(out mine);
         Machine.WritePrinterList(
-            new object[] { "Office", mine.NetworkAddress, OtherMask },
-            new object[] { "Lab", OtherNetwork, mine.SubnetMask },
+            new object[] { "Office", mine.NetworkAddress, mine.SubnetMask },
+            new object[] { "Hall", mine.NetworkAddress, OtherMask },
+            new object[] { "Hall", OtherNetwork, mine.SubnetMask },
             new object[] { "Hall", mine.NetworkAddress, null },
             new object[] { "Absent", mine.NetworkAddress, mine.SubnetMask },
-            new object[] { "Hall", OtherNetwork, OtherMask });
+            new object[] { "Lab", mine.NetworkAddress, mine.SubnetMask });
         UserSession.SilentMode = false;
         UserSession.TimeOut = 0;
 
