@@ -16,16 +16,16 @@ namespace PrinterUtility
         /// <returns>List of string having printer names</returns>
         public static List<string> GetInstalledPrinter()
         {
-            PrinterSettings.StringCollection pd = PrinterSettings.InstalledPrinters;
+            PrinterSettings.StringCollection installedPrinters = PrinterSettings.InstalledPrinters;
             // An empty printer list is treated as an error and throws, so callers never get an
             // empty list.
-            if (pd.Count == 0)
+            if (installedPrinters.Count == 0)
                 throw new Exception("No printer installed in the local system");
 
             List<string> printerList = new List<string>();
 
-            foreach (string printerinfo in pd)
-                printerList.Add(printerinfo);
+            foreach (string printerName in installedPrinters)
+                printerList.Add(printerName);
 
             return printerList;
         }

@@ -66,7 +66,7 @@ namespace PrinterUtility
         /// window is closed.
         /// </summary>
         private bool _WindowClosed = false;
-        private bool _PrinterOffine = false;
+        private bool _PrinterOffline = false;
 
         /// <summary>
         /// Loads all the resources of the form based on the
@@ -230,7 +230,7 @@ namespace PrinterUtility
         {
             SetPrinter();
             // When the user declines an offline printer, the window stays open for another choice.
-            if (!_PrinterOffine)
+            if (!_PrinterOffline)
             {
                 CloseWindow();
             }
@@ -269,7 +269,7 @@ namespace PrinterUtility
         private void SetPrinter()
         {
             // Reads the combo and shows message boxes, so it must run on the UI thread. Invoke
-            // waits, so btnSelect_Click sees the updated _PrinterOffine.
+            // waits, so btnSelect_Click sees the updated _PrinterOffline.
             if (cmbPrinters.InvokeRequired)
             {
                 CommonDelegate Delegate = SetPrinter;
@@ -279,7 +279,7 @@ namespace PrinterUtility
             {
                 // Each choice starts as online, so a printer declined earlier no longer keeps the
                 // window open.
-                this._PrinterOffine = false;
+                this._PrinterOffline = false;
                 if (cmbPrinters.Items.Count == 0)
                 {
                     return;
@@ -298,7 +298,7 @@ namespace PrinterUtility
                        if (wWhatNext == DialogResult.No)
                        {
                            // Declining keeps the current default printer and leaves the form open.
-                           this._PrinterOffine = true;
+                           this._PrinterOffline = true;
                            return;
                        }
                        else
@@ -310,7 +310,7 @@ namespace PrinterUtility
                                MessageBox.Show("Unable to set the default printer.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
                            }
 
-                           this._PrinterOffine = false;
+                           this._PrinterOffline = false;
                            return;
                        }
                      

@@ -64,12 +64,12 @@ namespace PrinterUtility
         {
             // The printer must exist. A null result from GetPrinterInformation makes the indexer
             // below throw.
-            ManagementObject moPrinerInformation = GetPrinterInformation(paramPrinterName);
+            ManagementObject moPrinterInformation = GetPrinterInformation(paramPrinterName);
             // Offline means WorkOffline is true or PrinterStatus equals 7; every other state
             // counts as online. PrinterStatus is a boxed ushort, so it is converted before the
             // comparison.
-            if (moPrinerInformation["WorkOffline"].ToString().ToLower().Equals("true") || //wrkOffline
-               System.Convert.ToInt32(moPrinerInformation["PrinterStatus"]) == 7)
+            if (moPrinterInformation["WorkOffline"].ToString().ToLower().Equals("true") || //wrkOffline
+               System.Convert.ToInt32(moPrinterInformation["PrinterStatus"]) == 7)
             {
                 return false;
             }
