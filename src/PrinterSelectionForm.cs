@@ -143,7 +143,7 @@ namespace PrinterUtility
                 }
                 else
                 {
-                    dsPrinter.ReadXml(Application.StartupPath + "\\PrinterList.xml");
+                    dsPrinter.ReadXml(XmlFile);
                 }
                 List<string> PrintersFoundInNetwork = new List<string>();
 
@@ -285,17 +285,14 @@ namespace PrinterUtility
                     return;
                 }
                 //setting printer as default printer
-                if ((cmbPrinters.SelectedIndex != -1 || cmbPrinters.Text != ""))
+                if (cmbPrinters.SelectedIndex != -1 || cmbPrinters.Text != "")
                 {
-                   bool tempPrinter =  WMIHelper.IsPrinterOnline(cmbPrinters.Text);
-
-                   if (!tempPrinter)
+                   if (!WMIHelper.IsPrinterOnline(cmbPrinters.Text))
                    {
-                       DialogResult wWhatNext;
-                       wWhatNext = MessageBox.Show("The selected printer is not online. Do you want to continue with your selection?", "Printer Offline", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                       DialogResult whatNext = MessageBox.Show("The selected printer is not online. Do you want to continue with your selection?", "Printer Offline", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                        //Setting the printer status 
                        //for not changing the exit or hiding configuration window, if everything is fine.
-                       if (wWhatNext == DialogResult.No)
+                       if (whatNext == DialogResult.No)
                        {
                            // Declining keeps the current default printer and leaves the form open.
                            this._PrinterOffline = true;
