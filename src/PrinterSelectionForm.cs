@@ -298,19 +298,8 @@ namespace PrinterUtility
                            this._PrinterOffline = true;
                            return;
                        }
-                       else
-                       {
-                           // Accepting makes the offline printer the default anyway; a failure is
-                           // shown as below, and the window then closes.
-                           if (!PrinterHelper.SetDefaultPrinter(cmbPrinters.Text))
-                           {
-                               MessageBox.Show("Unable to set the default printer.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                           }
-
-                           this._PrinterOffline = false;
-                           return;
-                       }
-                     
+                       // Accepting goes on below, which makes the offline printer the default
+                       // anyway; the window then closes.
                    }
 
                    if (cmbPrinters.Items.Count == 0)
